@@ -9,6 +9,7 @@ namespace KNmMcsopBD.Tests
     // Each test talks through KNmMcsop, as a COM client does, to the stand-in server hosted on a port of its own.
     public class KNmMcsopTests : IDisposable
     {
+        private const string Inactivity = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private static int lastPort = 18600;
         private readonly int port = Interlocked.Increment(ref lastPort);
         private readonly KNmMcsop server = new KNmMcsop();
@@ -134,8 +135,25 @@ namespace KNmMcsopBD.Tests
         {
             this.Login("ana");
             this.Drop();
+            object parameters = "x";
+            object owner = "o";
+            int recsOut;
+            Assert.Equal("Prov|5|0|cmd|x|o", this.server.AS_GetRecords("Prov", 5, out recsOut, 0, "cmd", ref parameters, ref owner));
+        }
+
+        // A write that timed out may have been done by the server: it is not sent again, but the session is renewed.
+        [Fact]
+        public void TimedOutWritesReconnectWithoutBeingSentAgain()
+        {
+            this.Login("ana");
+            this.Drop();
+            Assert.EndsWith(Inactivity, Assert.Throws<COMException>(() => this.server.EjecutarSQL(new object[] { "select 1" }, out this.data, out this.error)).Message);
             Assert.Equal(0, this.server.EjecutarSQL(new object[] { "select 1" }, out this.data, out this.error));
             Assert.Equal(new object[] { "select 1", "ana", null }, this.data);
+            this.Drop();
+            object owner = "o";
+            int errorCount;
+            Assert.EndsWith(Inactivity, Assert.Throws<COMException>(() => this.server.AS_ApplyUpdates("Prov", new byte[] { 1 }, 0, out errorCount, ref owner)).Message);
         }
 
         [Fact]
@@ -151,15 +169,15 @@ namespace KNmMcsopBD.Tests
         {
             this.Login("ana");
             this.Drop();
-            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", Assert.Throws<COMException>(() => this.server.AS_GetProviderNames()).Message);
+            Assert.EndsWith(Inactivity, Assert.Throws<COMException>(() => this.server.AS_GetProviderNames()).Message);
         }
 
         [Fact]
-        public void LoginAfterADroppedSessionAnswersZeroAndTheError()
+        public void LoginAfterADroppedSessionAnswersOneAndTheError()
         {
             this.Login("ana");
             this.Drop();
-            Assert.Equal(0, this.Login("ana"));
+            Assert.Equal(1, this.Login("ana"));
             Assert.NotEmpty(this.error);
         }
 

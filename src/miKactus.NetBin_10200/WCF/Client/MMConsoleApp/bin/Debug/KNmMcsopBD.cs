@@ -42,15 +42,10 @@ namespace KNmMcsopBD
                 }
                 return obj3;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception3)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj4 == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj4;
+                throw new COMException(exception3.GetType().FullName + this.Message);
             }
             catch (Exception exception4)
             {
@@ -353,13 +348,10 @@ namespace KNmMcsopBD
                 pDataOUT = objArray2;
                 return num2;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception3)
             {
                 this.InicializaServer();
-                object[] objArray3 = null;
-                int num3 = this.com.EjecutarSQL((object[]) pDataIN, out objArray3, out pStError);
-                pDataOUT = objArray3;
-                return num3;
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
             }
             catch (Exception exception4)
             {
@@ -460,13 +452,13 @@ namespace KNmMcsopBD
             {
                 p_data_out = 0;
                 p_txtError = exception2.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException exception3)
             {
                 p_data_out = 0;
                 p_txtError = exception3.Message;
-                return 0;
+                return 1;
             }
             catch (Exception exception4)
             {
