@@ -171,7 +171,7 @@ namespace KNmMcsopBD
             {
                 Params = "";
             }
-            object[] objArray = (Params is object[]) && !(Params is DBNull) ? ((object[]) Params) : new object[] { Params };
+            object[] objArray = Params is object[] ? (object[]) Params : new object[] { Params };
             try
             {
                 object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
@@ -231,8 +231,7 @@ namespace KNmMcsopBD
         {
             try
             {
-                object[] pArrPrograma = (object[]) pDataIN;
-                this.com.AsignaEmpresa(pArrPrograma);
+                this.com.AsignaEmpresa((object[]) pDataIN);
             }
             catch (FaultException exception)
             {
@@ -280,10 +279,9 @@ namespace KNmMcsopBD
         {
             try
             {
-                object[] objArray = (object[]) pArrPrograma;
-                object[] objArray2 = null;
-                this.com.BuscarPathProgramaArreglo(objArray, pStParams, pStTipUsua, pStCodUsua, out objArray2);
-                pDataOUT = objArray2;
+                object[] objArray;
+                this.com.BuscarPathProgramaArreglo((object[]) pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out objArray);
+                pDataOUT = objArray;
             }
             catch (FaultException exception)
             {
@@ -399,8 +397,7 @@ namespace KNmMcsopBD
         {
             try
             {
-                object[] objArray = (object[]) pDataIN;
-                return this.com.GenerarRMT(objArray);
+                return this.com.GenerarRMT((object[]) pDataIN);
             }
             catch (FaultException exception)
             {
@@ -438,9 +435,8 @@ namespace KNmMcsopBD
             try
             {
                 this.g_data_in = p_data_in;
-                object[] pDataIN = (object[]) p_data_in;
-                object[] pDataOUT = null;
-                int num = this.com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                object[] pDataOUT;
+                int num = this.com.ProgramLogin((object[]) p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return num;
             }
