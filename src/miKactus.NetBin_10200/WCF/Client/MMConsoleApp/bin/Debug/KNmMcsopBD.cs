@@ -21,12 +21,12 @@ namespace KNmMcsopBD
         {
             try
             {
-                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj2 == null)
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
-                return obj2;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -35,12 +35,12 @@ namespace KNmMcsopBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj3 == null)
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
-                return obj3;
+                return result;
             }
             catch (TimeoutException exception3)
             {
@@ -174,9 +174,9 @@ namespace KNmMcsopBD
             object[] objArray = Params is object[] ? (object[]) Params : new object[] { Params };
             try
             {
-                object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj2;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -185,16 +185,16 @@ namespace KNmMcsopBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj3;
+                return result;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj4;
+                return result;
             }
             catch (Exception exception4)
             {
@@ -341,10 +341,9 @@ namespace KNmMcsopBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object[] objArray2 = null;
-                int num2 = this.com.EjecutarSQL((object[]) pDataIN, out objArray2, out pStError);
-                pDataOUT = objArray2;
-                return num2;
+                int num = this.com.EjecutarSQL((object[]) pDataIN, out objArray, out pStError);
+                pDataOUT = objArray;
+                return num;
             }
             catch (TimeoutException exception3)
             {
