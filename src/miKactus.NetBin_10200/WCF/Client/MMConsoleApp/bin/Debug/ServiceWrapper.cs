@@ -4,9 +4,9 @@ namespace KactusDiscovery
 
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string hostAndPort, string serviceName)
         {
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + hostAndPort + "/" + serviceName);
             this.Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
         }
 
